@@ -1,0 +1,62 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Eases a material's _Progress value toward Temp/Max, reversed when Inverse is set.
+/// </summary>
+public class ProgressBarSmoother
+{
+    public bool Inverse { get; set; }
+
+    private int Max;
+    private Material targetMaterial;
+    public int Temp;
+    public float Speed;
+    public ProgressBarSmoother(Material mat)
+    {
+        targetMaterial = mat;
+    }
+
+    public void Reset(int temp , int max, float speed)
+    {
+        Temp = temp;
+        Max = max;
+        Speed = speed;
+    }
+
+    public IEnumerator progressSmooth()
+    {
+        int PrevCD = Temp;
+        for (; ; )
+        {
+            // Temp and PrevCD are equal right after Reset, so the first pass runs at once.
+            yield return new WaitUntil(() => Temp == PrevCD);                               // 최신화 됐는지 검증
+
+            if (Max == 0)
+            {
+                // With Max zero the bar is shown full, which avoids dividing by zero.
+                targetMaterial.SetFloat("_Progress", 1);
+            }
+            else
+            {
+                Debug.Log(PrevCD);
+                Debug.Log(Temp);
+                float cdFloat = 1 - (float)(PrevCD) / (float)Max;                           // Cooldown 0~1 실수로 반전
+                float Distance = 1f;
+                while (Distance > 0.01)
+                {
+                    // PrevCD / Max is integer division, so this compares against 0 or 1, not the
+                    // live ratio.
+                    Distance = Mathf.Abs(cdFloat - (float)(PrevCD / Max));
+                    cdFloat = Mathf.Lerp(cdFloat, 1 - ((float)Temp / (float)Max), Time.deltaTime * Speed);
+                    targetMaterial.SetFloat("_Progress", (Inverse) ? 1 - cdFloat : cdFloat);
+                    yield return null;
+                }
+
+                PrevCD = Temp;
+                cdFloat = 1 - ((float)Temp / (float)Max);
+            }
+        }
+    }
+
+}

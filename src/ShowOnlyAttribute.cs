@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute with no data of its own; it only tags fields.
+/// </summary>
+public class ShowOnlyAttribute : PropertyAttribute
+{
+
+}

@@ -138,9 +138,8 @@ public class EnemySpawner : MonoBehaviour
         int maxExp = 3;
         int temp;
         
-        // This waits for isRunning to be false before the loop, so levelling only proceeds if that
-        // state is seen first.
-        yield return new WaitUntil(()=> !MainGameManager.Instance.isRunning);
+        // Levelling waits for the game to run, then goes on while it runs.
+        yield return new WaitUntil(()=> MainGameManager.Instance.isRunning);
         
         while (MainGameManager.Instance.isRunning)
         {

@@ -114,6 +114,8 @@ public class UnitMovement : MonoBehaviour
 
     public void init()
     {
+        // Stops coroutines left on this component before the footprint lifetime loops start.
+        StopAllCoroutines();
         FootCtrls = new FootPrintCtrl[2];
         MonoBehaviour[] temp = GetComponentsInChildren<MonoBehaviour>();
         // Entries are null for components that do not implement iDeathChecker; Release skips them.
@@ -128,9 +130,6 @@ public class UnitMovement : MonoBehaviour
         characterTr = transform;
 
         stepCount = 0;
-        // Stops coroutines started on this component, including the footprint lifetime loops just
-        // created.
-        StopAllCoroutines();
     }
 
     public void CharacterMove(Vector3 inputPos)

@@ -62,8 +62,8 @@ namespace UnityEngine
     static partial class Engine
     {
         internal static readonly bool[,] ignoredLayers = new bool[32, 32];
-        static readonly HashSet<(Behaviour, Behaviour)> contacts = new HashSet<(Behaviour, Behaviour)>();
-        static readonly HashSet<(Behaviour, Behaviour)> contacts2D = new HashSet<(Behaviour, Behaviour)>();
+        static readonly List<(Behaviour, Behaviour)> contacts = new List<(Behaviour, Behaviour)>();
+        static readonly List<(Behaviour, Behaviour)> contacts2D = new List<(Behaviour, Behaviour)>();
 
         static List<T> Live<T>() where T : Component =>
             SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>()
@@ -81,11 +81,12 @@ namespace UnityEngine
 
         /// <summary>
         /// Enter for a new overlap, Stay for a lasting one, Exit for one that ended between colliders
-        /// still live; a collider that was deactivated or disabled leaves without a message.
+        /// still live; a collider that was deactivated or disabled leaves without a message. Pairs
+        /// keep the colliders' order, so runs repeat.
         /// </summary>
-        static void Touch(List<Behaviour> live, HashSet<(Behaviour, Behaviour)> touching, string suffix, Func<Behaviour, Behaviour, bool> overlap)
+        static void Touch(List<Behaviour> live, List<(Behaviour, Behaviour)> touching, string suffix, Func<Behaviour, Behaviour, bool> overlap)
         {
-            var now = new HashSet<(Behaviour, Behaviour)>();
+            var now = new List<(Behaviour, Behaviour)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                     if (live[i].gameObject != live[j].gameObject && overlap(live[i], live[j])) now.Add((live[i], live[j]));
@@ -94,7 +95,12 @@ namespace UnityEngine
                 touching.Remove(pair);
                 if (live.Contains(pair.Item1) && live.Contains(pair.Item2)) Notify(pair, "OnTriggerExit" + suffix);
             }
-            foreach (var pair in now) Notify(pair, (touching.Add(pair) ? "OnTriggerEnter" : "OnTriggerStay") + suffix);
+            foreach (var pair in now)
+            {
+                bool entered = !touching.Contains(pair);
+                if (entered) touching.Add(pair);
+                Notify(pair, (entered ? "OnTriggerEnter" : "OnTriggerStay") + suffix);
+            }
         }
 
         static void Notify((Behaviour, Behaviour) pair, string message)

@@ -228,12 +228,7 @@ public class JobTests
         ObjectResourcesManager pool = ObjectResourcesManager.Instance;
         Play.SlashNearest();
         Assert.True(MainGameManager.Score > 0);
-        Play.Approach(1.2f);
-        for (int frame = 0; frame < 600 && manager != null; frame++)
-        {
-            Play.Steer(Play.NearestEnemy().transform.position - Play.HeroAt);
-            Play.Frames(1);
-        }
+        Play.Chase(() => manager == null);
         Assert.True(manager == null && pool == null, "the scene was loaded again");
         Assert.Equal(0, MainGameManager.Score);
         Assert.Equal(1, EnemySpawner.getLevel());

@@ -278,11 +278,7 @@ namespace UnityEngine
             if (pendingScene == null) return;
             string name = pendingScene;
             pendingScene = null;
-            foreach (GameObject g in objects.Where(g => g.transform.parent is null).ToList()) Kill(g);
-            coroutines.Clear();
-            contacts.Clear();
-            contacts2D.Clear();
-            resources.Clear();
+            DestroyAll();
             activeScene = name;
             suspended++;
             try { scenes[name](); }
@@ -290,17 +286,23 @@ namespace UnityEngine
             foreach (GameObject g in SceneObjects().Where(g => g.transform.parent is null)) Sync(g);
         }
 
-        internal static void Reset()
+        /// <summary>Every object goes (scene objects get OnDisable unless suspended), with what they held.</summary>
+        static void DestroyAll()
         {
-            suspended = 1;
             foreach (GameObject g in objects.Where(g => g.transform.parent is null).ToList()) Kill(g);
-            suspended = 0;
-            doomed.Clear();
             coroutines.Clear();
             contacts.Clear();
             contacts2D.Clear();
-            scenes.Clear();
             resources.Clear();
+        }
+
+        internal static void Reset()
+        {
+            suspended = 1;
+            DestroyAll();
+            suspended = 0;
+            doomed.Clear();
+            scenes.Clear();
             LayerMask.names.Clear();
             Array.Clear(ignoredLayers);
             activeScene = "";

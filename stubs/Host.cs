@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: what the host program (example/) and the tests use to do the
 // engine's part: register scenes, prefabs and layers, run frames, and feed keys and the pointer.
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine

@@ -18,9 +18,10 @@ public class AimTracePlayer : MonoBehaviour
         for(float i=0;i < TraceTime;i+= Time.deltaTime)
         {
             Vector3 tempPosGap = PlayerMovement.GetPlayerPosition() - transform.position;
-            // The gap is rotated into this object's yaw so the sign of x tells which way to turn.
+            // The gap is rotated into this object's yaw, so its angle to local forward tells how far
+            // and the sign of x which way to turn.
             tempPosGap = Quaternion.Euler(0, -transform.rotation.eulerAngles.y, 0) * tempPosGap;
-            float angle = Vector3.Angle(tempPosGap, transform.forward);
+            float angle = Vector3.Angle(tempPosGap, Vector3.forward);
             float x = tempPosGap.x;
             float tempRotSpeed = RotationSpeed * Time.deltaTime;
             // The step is capped at the remaining angle so the turn does not overshoot.

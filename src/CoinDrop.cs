@@ -32,9 +32,9 @@ public class CoinDrop : MonoBehaviour
 
     public void GetCoin()
     {
-        // Example: Min 2, RandomMax 6 gives Random.Range(2, 5), so a base of 2 to 4 coins. The
+        // Example: Min 2, RandomMax 6 gives Random.Range(2, 7), so a base of 2 to 6 coins. The
         // upper bound is exclusive for ints.
-        TempCoinCount = DEBUG_RNDVALUE = Random.Range(DropCount_Min, DropCount_RandomMax + 1 - DropCount_Min);
+        TempCoinCount = DEBUG_RNDVALUE = Random.Range(DropCount_Min, DropCount_RandomMax + 1);
 
         float TempWeight = Random.Range(0f, 1f);
 
@@ -113,9 +113,9 @@ public class CoinDrop : MonoBehaviour
                 distance = Vector3.Distance(tr.position, PlayerMovement.GetPlayerPosition());
                 Vector3 direction = PlayerMovement.GetPlayerPosition() - tr.position;
                 tr.position += (direction.normalized * Speed * Time.deltaTime);
-                // Speed rises by 0.1 per frame, so the pull accelerates and eventually catches a
-                // moving player.
-                Speed += 0.1f;
+                // Speed rises by 6 per second (0.1 a frame at 60 fps), so the pull accelerates and
+                // eventually catches a moving player.
+                Speed += 6f * Time.deltaTime;
                 yield return null;
             } while (distance > 0.1f);
             tr.position = (PlayerMovement.GetPlayerPosition());

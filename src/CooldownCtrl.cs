@@ -31,16 +31,13 @@ public class CooldownCtrl : MonoBehaviour
         int PrevCD = Attack.tempCooldown;
         while (true)
         {
-            // Waits while tempCooldown differs from the last seen value; the smoothing pass runs
-            // only once it matches PrevCD again.
-            yield return new WaitUntil(() => Attack.tempCooldown == PrevCD);
+            // Waits until tempCooldown differs from the last seen value, then eases toward it.
+            yield return new WaitUntil(() => Attack.tempCooldown != PrevCD);
             float cdFloat = 1 - PrevCD / (float)Attack.cooldown;
             float Distance = 1;
             while (Distance > 0.01f)
             {
-                // PrevCD / Attack.cooldown is integer division, so this target is 0 whenever
-                // PrevCD is smaller than cooldown.
-                Distance = Mathf.Abs(cdFloat - PrevCD / Attack.cooldown);
+                Distance = Mathf.Abs(cdFloat - (1 - (float)Attack.tempCooldown / (float)Attack.cooldown));
                 // Lerp at 15 per second toward the live fill; with cooldown 4 and tempCooldown 1
                 // the target is 0.75.
                 cdFloat = Mathf.Lerp(cdFloat, (1 - (float)Attack.tempCooldown / (float)Attack.cooldown), Time.deltaTime * 15);

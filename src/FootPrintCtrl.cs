@@ -67,7 +67,7 @@ public class FootPrintCtrl
             yield return new WaitUntil(() => prevTimer.Count != 0);
             // Waits the rest of the oldest print's life; times are real time, so slow motion does
             // not stretch it.
-            yield return new WaitForSeconds(prevTimer.Peek() + FootPrintLifeTime - Time.realtimeSinceStartup);
+            yield return new WaitForSecondsRealtime(prevTimer.Peek() + FootPrintLifeTime - Time.realtimeSinceStartup);
             prevTimer.Dequeue();
             fpQueue.Dequeue().gameObject.SetActive(false);
         }

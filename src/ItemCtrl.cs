@@ -107,6 +107,7 @@ public class ItemCtrl : MonoBehaviour
         enableStep = PlayerMovement.GetPlayerStep();
         LifeCount = DEFAULT_LIFECOUNT;
         equipCount = DEFAULT_MAXEQUIPCOUNT;
+        OnPlayer = false;
         LifeSmoother.Reset(LifeCount, LifeCount, 1f);
         LifeSmoother.Inverse = true;
         EquipSmoother.Reset(equipCount, equipCount, 25f);

@@ -71,7 +71,7 @@ public class PlayerAttack : AttackBasic
     }
     /// <summary>
     /// Picking up the same weapon stacks it up to 3 and fires that tier's event; a different weapon
-    /// resets the stack to 1.
+    /// resets the stack to 1 and fires its tier 1 event.
     /// </summary>
     public static void SetWeapon(ItemCtrl NewWeapon)
     {
@@ -106,6 +106,7 @@ public class PlayerAttack : AttackBasic
         else
         {
             instance.Stack = 1;
+            NewWeapon.Tier_1_Event.Invoke();
             instance.AttackPref = NewWeapon.AttackPref;
             instance.cooldown = NewWeapon.cooldown;
             instance.tempCooldown = NewWeapon.cooldown;

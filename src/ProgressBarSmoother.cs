@@ -29,9 +29,6 @@ public class ProgressBarSmoother
         int PrevCD = Temp;
         for (; ; )
         {
-            // Temp and PrevCD are equal right after Reset, so the first pass runs at once.
-            yield return new WaitUntil(() => Temp == PrevCD);                               // 최신화 됐는지 검증
-
             if (Max == 0)
             {
                 // With Max zero the bar is shown full, which avoids dividing by zero.
@@ -45,17 +42,17 @@ public class ProgressBarSmoother
                 float Distance = 1f;
                 while (Distance > 0.01)
                 {
-                    // PrevCD / Max is integer division, so this compares against 0 or 1, not the
-                    // live ratio.
-                    Distance = Mathf.Abs(cdFloat - (float)(PrevCD / Max));
+                    Distance = Mathf.Abs(cdFloat - (1 - ((float)Temp / (float)Max)));
                     cdFloat = Mathf.Lerp(cdFloat, 1 - ((float)Temp / (float)Max), Time.deltaTime * Speed);
                     targetMaterial.SetFloat("_Progress", (Inverse) ? 1 - cdFloat : cdFloat);
                     yield return null;
                 }
 
-                PrevCD = Temp;
                 cdFloat = 1 - ((float)Temp / (float)Max);
             }
+            PrevCD = Temp;
+            // The first pass draws the bar at once; each later one waits for Temp to change.
+            yield return new WaitUntil(() => Temp != PrevCD);                               // 최신화 됐는지 검증
         }
     }
 

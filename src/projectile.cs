@@ -28,10 +28,10 @@ public class projectile : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.R))
+        // ArrowInstance is null until ReadyTrigger has fetched an arrow, so R does nothing before
+        // then.
+        if (Input.GetKeyDown(KeyCode.R) && ArrowInstance != null)
         {
-            // ArrowInstance is null until ReadyTrigger has fetched an arrow; pressing R before
-            // then throws.
             ArrowInstance.Shot(ArrowCtrl.SHOTTYPE.DELAY);
         }
 

@@ -163,7 +163,8 @@ public class JobTests
         Play.Frames(10);
         Assert.True(label.color.a > 0, "the level label fades in");
         Play.Frames(300);
-        Assert.Equal(1.5f + 0.1f * 3, Play.NearestEnemy().moveSpeed, 3);
+        EnemyController grown = Play.NearestEnemy();
+        Assert.Equal(grown.BaseStatus.speed + grown.GrowStatus.speed * 3, grown.moveSpeed, 3);
     }
 
     [Fact]
@@ -188,7 +189,16 @@ public class JobTests
         Play.Until(() => (archer = Play.All<EnemyController>().FirstOrDefault(e => e.name == "Archer(Clone)")) != null);
         Play.Do("down 200 200");
         Play.Until(() => Play.Find<projectile>() != null, () => Play.Steer(archer.transform.position - Play.HeroAt));
-        Play.Do("up");
+        Play.Do("up", "key R");
+        Assert.False(Play.Printed("Exception"), "R before the bow holds an arrow does nothing");
+        Transform bow = Play.Find<projectile>().transform;
+        float[] aim = Enumerable.Range(0, 20).Select(_ =>
+        {
+            Play.Frames(1);
+            Vector3 toHero = Play.HeroAt - bow.position;
+            return Vector3.Angle(bow.forward, new Vector3(toHero.x, 0, toHero.z));
+        }).ToArray();
+        Assert.True(aim.Max() < 1, "the bow stays turned to the hero");
         bool warned = false, fired = false;
         Play.Until(() => fired, () =>
         {
@@ -260,6 +270,9 @@ public class JobTests
 
         Play.Do("key Y");
         Assert.Contains(Play.All<Rigidbody>(), r => r.name == "Coin(Clone)");
+        var coinDrop = Play.Find<CoinDrop>();
+        int[] rolls = Enumerable.Range(0, 30).Select(_ => { Play.Do("key Y"); return coinDrop.DEBUG_RNDVALUE; }).ToArray();
+        Assert.Equal(coinDrop.DropCount_RandomMax, rolls.Max());
     }
 
     [Fact]

@@ -19,13 +19,15 @@ public class RuleTests
     public void TheSameWeaponStacksToThreeWithItsTiersThenGivesBonusScore()
     {
         Play.Start();
+        ItemCtrl prefab = Play.WeaponPrefab.GetComponent<ItemCtrl>();
+        prefab.Tier_1_Event.AddPersistentCall(prefab, "setSpeed", 3.4f);
         PlayerAttack attack = Play.Find<PlayerAttack>();
         float[] speeds = Enumerable.Range(0, 3).Select(_ =>
         {
             Assert.False(QuickWeaponOnTheHero().gameObject.activeSelf);
             return Play.Find<PlayerMovement>().TempStatus.speed;
         }).ToArray();
-        Assert.Equal(new[] { 3.2f, 3.6f, 4f }, speeds);
+        Assert.Equal(new[] { 3.4f, 3.6f, 4f }, speeds);
         Assert.Equal(3, attack.Stack);
 
         float score = MainGameManager.Score;
@@ -38,7 +40,10 @@ public class RuleTests
     public void AWeaponNobodyStandsOnExpiresAfterTwentyFiveSteps()
     {
         Play.Start();
+        GameObject equipped = QuickWeaponOnTheHero().gameObject;
+        Play.Frames(10);
         GameObject weapon = ObjectResourcesManager.Instance.getGameObject(Play.WeaponPrefab);
+        Assert.Same(equipped, weapon);
         weapon.transform.position = new Vector3(0, 0, -30);
         Play.Do("down 200 200", "move 200 300");
         Play.Until(() => PlayerMovement.GetPlayerStep() == 24);
@@ -56,6 +61,7 @@ public class RuleTests
         Assert.Null(Play.Find<ParrySilhouetteCtrl>());
         Play.Do("down 200 200", "move 200 100");
         Play.Until(() => PlayerMovement.GetPlayerStep() == 9);
+        Assert.InRange(Play.Find<ParryCtrl>().CooldownImg.material.GetFloat("_Progress"), 0.5f, 0.95f);
         Play.Do("key Space");
         Assert.Null(Play.Find<ParrySilhouetteCtrl>());
         Play.Until(() => PlayerMovement.GetPlayerStep() == 10);

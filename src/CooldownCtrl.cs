@@ -37,10 +37,10 @@ public class CooldownCtrl : MonoBehaviour
             float Distance = 1;
             while (Distance > 0.01f)
             {
-                Distance = Mathf.Abs(cdFloat - (1 - (float)Attack.tempCooldown / (float)Attack.cooldown));
+                Distance = Mathf.Abs(cdFloat - (1 - Attack.tempCooldown / (float)Attack.cooldown));
                 // Lerp at 15 per second toward the live fill; with cooldown 4 and tempCooldown 1
                 // the target is 0.75.
-                cdFloat = Mathf.Lerp(cdFloat, (1 - (float)Attack.tempCooldown / (float)Attack.cooldown), Time.deltaTime * 15);
+                cdFloat = Mathf.Lerp(cdFloat, (1 - Attack.tempCooldown / (float)Attack.cooldown), Time.deltaTime * 15);
 
                 CooldownRenderer.material.SetFloat("_Progress", cdFloat);
                 yield return null;

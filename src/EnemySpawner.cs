@@ -44,7 +44,7 @@ public class EnemySpawner : MonoBehaviour
         SleepObject = new Queue<EnemyController>[Enemy.Length];
         for (int x = 0; x < Enemy.Length; x++)
         {
-            SleepObject[(x)] = new Queue<EnemyController>();
+            SleepObject[x] = new Queue<EnemyController>();
         }
         var temp = new List<EnemyData>(Enemy);
         // Sorting by appear level ascending lets Spawn stop at the first enemy whose level is not

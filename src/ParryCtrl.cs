@@ -113,7 +113,7 @@ public class ParryCtrl : AttackBasic
     {
         // Steps through the enum in declared order and wraps from KillCoolDown back to NOCoolDown.
         parryType = parryType + 1;
-        if ((int)parryType > (int)ParryType.KillCoolDown)
+        if (parryType > ParryType.KillCoolDown)
             parryType = ParryType.NOCoolDown;
 
 
@@ -126,7 +126,7 @@ public class ParryCtrl : AttackBasic
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == (int)uMove.DeadLayer)
+        if (other.gameObject.layer == uMove.DeadLayer)
         {
             if (UseParry == true)
             {

@@ -118,7 +118,6 @@ public class PlayerAttack : AttackBasic
     }
     protected override void Attack(int step)
     {
-        PlayerMovement P_uMove = (PlayerMovement)uMove;
         bool KeyDown = Input.GetKey(KeyCode.Mouse0);
         bool KeyUp = Input.GetKeyUp(KeyCode.Mouse0);
         switch (AttackType)

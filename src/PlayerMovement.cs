@@ -180,9 +180,7 @@ public class PlayerMovement : UnitMovement
     public static Quaternion getDirection_Quat()
     {
         // Vector3.Angle only gives 0–180, so the sign of x turns it into a signed yaw.
-        Quaternion temp = Quaternion.Euler(Vector3.up * (Vector3.Angle(Vector3.forward, instance.movementDir) * (instance.movementDir.x >= 0 ? 1 : -1)));
-
-        return temp;
+        return Quaternion.Euler(Vector3.up * (Vector3.Angle(Vector3.forward, instance.movementDir) * (instance.movementDir.x >= 0 ? 1 : -1)));
     }
     public static bool GetPressKey()
     {

@@ -38,17 +38,17 @@ public class ProgressBarSmoother
             {
                 Debug.Log(PrevCD);
                 Debug.Log(Temp);
-                float cdFloat = 1 - (float)(PrevCD) / (float)Max;                           // Cooldown 0~1 실수로 반전
+                float cdFloat = 1 - PrevCD / (float)Max;                           // Cooldown 0~1 실수로 반전
                 float Distance = 1f;
                 while (Distance > 0.01)
                 {
-                    Distance = Mathf.Abs(cdFloat - (1 - ((float)Temp / (float)Max)));
-                    cdFloat = Mathf.Lerp(cdFloat, 1 - ((float)Temp / (float)Max), Time.deltaTime * Speed);
+                    Distance = Mathf.Abs(cdFloat - (1 - Temp / (float)Max));
+                    cdFloat = Mathf.Lerp(cdFloat, 1 - Temp / (float)Max, Time.deltaTime * Speed);
                     targetMaterial.SetFloat("_Progress", (Inverse) ? 1 - cdFloat : cdFloat);
                     yield return null;
                 }
 
-                cdFloat = 1 - ((float)Temp / (float)Max);
+                cdFloat = 1 - Temp / (float)Max;
             }
             PrevCD = Temp;
             // The first pass draws the bar at once; each later one waits for Temp to change.

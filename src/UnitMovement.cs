@@ -54,8 +54,7 @@ public class UnitMovement : MonoBehaviour
 
     public Quaternion getPrevDirection()
     {
-        Quaternion temp = Quaternion.Euler(Vector3.up * (Vector3.Angle(Vector3.forward, prevDir) * (prevDir.x >= 0 ? 1 : -1)));
-        return temp;
+        return Quaternion.Euler(Vector3.up * (Vector3.Angle(Vector3.forward, prevDir) * (prevDir.x >= 0 ? 1 : -1)));
     }
 
     /// <summary>

@@ -48,10 +48,10 @@ public class ItemDrop : MonoBehaviour, iDeathChecker
         if (isDropReady)
         {
             GameObject tempItem = null;
-            float tempDEBUG = Random.Range(0, 1f);
+            float dropRoll = Random.Range(0, 1f);
             for (int i = 0; i < dropItemList.Length; i++)
             {                
-                if (tempDEBUG < ChanceArr[i])
+                if (dropRoll < ChanceArr[i])
                 {
                     tempItem = dropItemList[i].DropObject;
                     break;

@@ -22,14 +22,14 @@ public struct PLAYERSTATUS
         detectRange = _detectRange;
     }
     /// <summary>
-    /// Fills any non-positive field from isChanger, so an item with speed 0 keeps the base 2.8.
+    /// Fills any non-positive field from baseStatus, so an item with speed 0 keeps the base 2.8.
     /// </summary>
-    public PLAYERSTATUS Checkminus(PLAYERSTATUS isChanger)
+    public PLAYERSTATUS Checkminus(PLAYERSTATUS baseStatus)
     {
-        speed = speed > 0 ? speed : isChanger.speed;
-        footStep = footStep > 0 ? footStep : isChanger.footStep;
-        detectAngle = detectAngle > 0 ? detectAngle : isChanger.detectAngle;
-        detectRange = detectRange > 0 ? detectRange : isChanger.detectRange;
+        speed = speed > 0 ? speed : baseStatus.speed;
+        footStep = footStep > 0 ? footStep : baseStatus.footStep;
+        detectAngle = detectAngle > 0 ? detectAngle : baseStatus.detectAngle;
+        detectRange = detectRange > 0 ? detectRange : baseStatus.detectRange;
         return this;
     }
 }
